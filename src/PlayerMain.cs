@@ -254,8 +254,8 @@ public class PlayerMain : MonoBehaviour
         WinMenuHide();
         TextHide(newRecordText);
         ResetLanesPassed();
-        ReactivateAllSubscribers();
         ResetPosition();
+        ReactivateAllSubscribers();
         ResetHealth();
         ResetScore();
         ResetRushBuildUp();
