@@ -35,7 +35,7 @@ public class JobTests
         screen.Split('\n').First(line => line.StartsWith(name + ":")).Substring(name.Length + 1).Trim();
 
     private static float[] Position(string screen, string name) =>
-        Regex.Match(screen, Regex.Escape(name) + ":? \\(([^)]*)\\)").Groups[1].Value.Split(", ")
+        Regex.Match(screen, "\\b" + Regex.Escape(name) + ":? \\(([^)]*)\\)").Groups[1].Value.Split(", ")
             .Select(value => float.Parse(value, CultureInfo.InvariantCulture)).ToArray();
 
     private static float X(string screen) => Position(screen, "player")[0];
