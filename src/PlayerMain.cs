@@ -56,6 +56,11 @@ public class PlayerMain : MonoBehaviour
     /// these cubes work in pairs.
     /// </summary>
     private int transactionCube;
+    /// <summary>
+    /// transactionCube as it stood when the game was paused, so resuming between a pair's two
+    /// cubes keeps movement off and the pair intact.
+    /// </summary>
+    private int transactionCubeBeforePause;
     private int whileLoopRunning = 0;
 
     private int lanesPlayerPassed;
@@ -287,6 +292,7 @@ public class PlayerMain : MonoBehaviour
     private void PauseGame()
     {
         gamePaused = 1;
+        transactionCubeBeforePause = transactionCube;
         DisableMovement();
         // Stops Unity time, freezing WaitForSeconds coroutines; DOTween tweens may still run by
         // their own update settings.
@@ -299,7 +305,10 @@ public class PlayerMain : MonoBehaviour
     private void ResumeGame()
     {
         gamePaused = 0;
-        EnableMovement();
+        if(transactionCubeBeforePause == 0)
+        {
+            EnableMovement();
+        }
         Time.timeScale = 1;
         StopMusic(pauseMusic);
         // Main music only resumes when a run is in progress, so pausing before start or after

@@ -198,15 +198,16 @@ public class JobTests
     [Fact]
     public void Transaction_cubes_switch_lanes_in_pairs()
     {
-        var screens = Play("e", "hit IceCube", "hit TransactionCube", "a", "wait 0.32", "hit TransactionCube", "a",
-            "hit TransactionCube", "hit TransactionCube", "hit TransactionCube");
+        var screens = Play("e", "hit IceCube", "hit TransactionCube", "escape", "escape", "a", "wait 0.32",
+            "hit TransactionCube", "a", "hit TransactionCube", "hit TransactionCube", "hit TransactionCube");
         Assert.Equal("lane2 Mesh", Line(screens[3], "shown"));
-        Assert.Equal(0, X(screens[4]));
-        Assert.StartsWith("14 ", Line(screens[5], "rush"));
-        Assert.Contains("Score: 15", screens[5]);
-        Assert.Equal(-1, X(screens[7]));
-        Assert.Equal("lane3 Mesh", Line(screens[8], "shown"));
-        Assert.Equal("Mesh", Line(screens[10], "shown"));
+        Assert.Equal(0, X(screens[6]));
+        Assert.StartsWith("14 ", Line(screens[7], "rush"));
+        Assert.Contains("Score: 15", screens[7]);
+        Assert.Equal("lane2 Mesh", Line(screens[8], "shown"));
+        Assert.Equal(-1, X(screens[9]));
+        Assert.Equal("lane3 Mesh", Line(screens[10], "shown"));
+        Assert.Equal("Mesh", Line(screens[12], "shown"));
     }
 
     [Fact]
