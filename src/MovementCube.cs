@@ -67,6 +67,8 @@ public class MovementCube : MonoBehaviour
 
     void DisableMovement()
     {
+        // A pending Wait1 would turn moves back on after this later disable.
+        StopCoroutine("Wait1");
         canMove = false;
     }
 
@@ -92,8 +94,8 @@ public class MovementCube : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns to the middle lane; the move re-enables input after 0.3 s through Wait1, unless a
-    /// later DisableMovement is still pending, but the call below only disables now.
+    /// Returns to the middle lane; the DisableMovement below also stops the move's Wait1, so input
+    /// stays off until the game enables it.
     /// </summary>
     void ResetPosition()
     {

@@ -54,7 +54,7 @@ public class JobTests
     [Fact]
     public void A_and_d_change_lanes_during_a_run_only()
     {
-        var screens = Play("a", "e", "a", "wait 0.4", "d", "wait 0.4", "d", "wait 0.4", "hit DeathCube", "a");
+        var screens = Play("a", "e", "a", "wait 0.4", "d", "wait 0.4", "d", "hit DeathCube", "wait 0.4", "a");
         Assert.Equal(0, X(screens[1]));
         Assert.Equal(-1, X(screens[3]));
         Assert.Equal(0, X(screens[5]));
@@ -236,7 +236,7 @@ public class JobTests
     public void A_restart_puts_everything_back()
     {
         var screens = Play("e", "hit TransactionCube", "hit TransactionCube", "hit BottleInIce", "hit Jetpack", "a",
-            "wait 1", "hit DeathCube", "wait 1", "e", "wait 0.5", "e", "wait 1");
+            "wait 1", "hit DeathCube", "wait 1", "e", "wait 0.5", "a", "e", "wait 1");
         Assert.Equal("lane1 Mesh", Line(screens[10], "shown"));
         Assert.Equal("TransactionCube TransactionCube BottleInIce Jetpack DeathCube", Line(screens[10], "pickups"));
         Assert.StartsWith("(0.00, 0.00, 0.00) camera: (0.00, 3.00, -6.00) on player", Line(screens[10], "player"));
@@ -244,7 +244,8 @@ public class JobTests
         Assert.StartsWith("0 ", Line(screens[10], "rush"));
         Assert.Equal("paused", Line(screens[11], "path"));
         Assert.Equal(0, Position(screens[11], "player")[2]);
-        Assert.Equal(10, Position(screens[13], "player")[2], 1);
+        Assert.Equal(0, X(screens[12]));
+        Assert.Equal(10, Position(screens[14], "player")[2], 1);
 
         screens = Play("e", "hit BottleInIce", "hit BottleInIce", "hit BottleInIce", "hit BottleInIce", "d",
             "hit FinishCube", "click RestartFromMenu", "e", "hit IceCube");

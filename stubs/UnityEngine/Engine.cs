@@ -123,15 +123,20 @@ namespace UnityEngine
         private readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal bool started;
 
-        public void StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Call(methodName));
+        public void StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Call(methodName), methodName);
+
+        public void StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
 
         /// <summary>Runs the first step at once; the rest resume after Update.</summary>
-        public void StartCoroutine(IEnumerator routine)
+        private void StartCoroutine(IEnumerator routine, string methodName)
         {
-            var coroutine = new Coroutine(routine);
+            var coroutine = new Coroutine(routine) { methodName = methodName };
             if (coroutine.Step())
                 coroutines.Add(coroutine);
         }
+
+        /// <summary>Stops the coroutines started by this method's name.</summary>
+        public void StopCoroutine(string methodName) => coroutines.RemoveAll(c => c.methodName == methodName);
 
         internal object Call(string methodName, object value = null)
         {
@@ -142,7 +147,7 @@ namespace UnityEngine
         internal void ResumeCoroutines()
         {
             foreach (var coroutine in coroutines.ToList())
-                if (coroutine.Due && !coroutine.Step())
+                if (coroutines.Contains(coroutine) && coroutine.Due && !coroutine.Step())
                     coroutines.Remove(coroutine);
         }
     }
@@ -150,6 +155,7 @@ namespace UnityEngine
     internal class Coroutine
     {
         private readonly IEnumerator routine;
+        internal string methodName;
         private int frame;
         private double resumeAt;
 
