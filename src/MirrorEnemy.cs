@@ -23,6 +23,12 @@ public class MirrorEnemy : MonoBehaviour
         MirrorEnemyMC.OnMoveRight += Move;
     }
 
+    void OnDestroy()
+    {
+        MirrorEnemyMC.OnMoveLeft -= Move;
+        MirrorEnemyMC.OnMoveRight -= Move;
+    }
+
     // Update is called once per frame
     void Update()
     {

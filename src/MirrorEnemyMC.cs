@@ -23,6 +23,12 @@ public class MirrorEnemyMC : MonoBehaviour
             MovementCube.OnMoveRight += MoveRight; 
         }
 
+        void OnDestroy()
+        {
+            MovementCube.OnMoveLeft -= MoveLeft;
+            MovementCube.OnMoveRight -= MoveRight;
+        }
+
         // Update is called once per frame
         void Update()
         {

@@ -40,6 +40,16 @@ public class MovementCube : MonoBehaviour
         playerMain = Armature.GetComponent<PlayerMain>();
     }
 
+    void OnDestroy()
+    {
+        PlayerMain.OnResetPosition -= ResetPosition;
+        PlayerMain.OnPlayerLost -= PlayerLost;
+        PlayerMain.OnGameStarted -= GameStarted;
+        PlayerMain.OnTNTCollided -= LunchPlayer;
+        PlayerMain.OnDisableMovement -= DisableMovement;
+        PlayerMain.OnEnableMovement -= EnableMovement;
+    }
+
     // Update is called once per frame
     void Update()
     {

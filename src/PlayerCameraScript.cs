@@ -18,6 +18,12 @@ public class PlayerCameraScript : MonoBehaviour
         cameraRotation = this.transform.rotation;
     }
 
+    void OnDestroy()
+    {
+        PlayerMain.OnPlayerWon -= DetachCamera;
+        PlayerMain.OnGameRestart -= AttachCamera;
+    }
+
     // Update is called once per frame
     void Update()
     {

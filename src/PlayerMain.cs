@@ -137,6 +137,12 @@ public class PlayerMain : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        PlayerMeshHandler.StartInvunerability -= EnableInvunerability;
+        PlayerMeshHandler.EndInvuberability -= DisableInvunerability;
+    }
+
     private void Update()
     {
         // With health below 1, E restarts; with health left and no run in progress, E starts the

@@ -13,6 +13,10 @@ public class PlayerMeshHandler : MonoBehaviour {
 
 	}
 	
+	void OnDestroy () {
+		PlayerMain.OnTakenDamage -= new PlayerMain.PlayerEventHandler(TakenDamage);
+	}
+	
 	void TakenDamage()
 	{
 		StartCoroutine("RenderOnOfLoop");

@@ -22,6 +22,12 @@ public class RevertedMirrorEnemy : MonoBehaviour
         RevertedMirrorEnemyMC.OnMoveRight += Move;
     }
 
+    void OnDestroy()
+    {
+        RevertedMirrorEnemyMC.OnMoveLeft -= Move;
+        RevertedMirrorEnemyMC.OnMoveRight -= Move;
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -19,6 +19,12 @@ public class RevertedMirrorEnemyMC : MonoBehaviour
         MovementCube.OnMoveRight += MoveRight; 
     }
 
+    void OnDestroy()
+    {
+        MovementCube.OnMoveLeft -= MoveLeft;
+        MovementCube.OnMoveRight -= MoveRight;
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -7,6 +7,10 @@ public class SetActiveRecScript : MonoBehaviour {
 		PlayerMain.OnGameRestart += new PlayerMain.PlayerEventHandler(SetAllActive);
 	}
 	
+	void OnDestroy () {
+		PlayerMain.OnGameRestart -= new PlayerMain.PlayerEventHandler(SetAllActive);
+	}
+	
 	
 	/// <summary>
 	/// Runs on restart, re-enabling this object and every child.

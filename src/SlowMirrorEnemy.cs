@@ -20,6 +20,12 @@ public class SlowMirrorEnemy : MonoBehaviour
         SlowMirrorEnemyMC.OnMoveRight += Move;
     }
 
+    void OnDestroy()
+    {
+        SlowMirrorEnemyMC.OnMoveLeft -= Move;
+        SlowMirrorEnemyMC.OnMoveRight -= Move;
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -22,6 +22,12 @@ public class SlowMirrorEnemyMC : MonoBehaviour
         MovementCube.OnMoveRight += MoveRight; 
     }
 
+    void OnDestroy()
+    {
+        MovementCube.OnMoveLeft -= MoveLeft;
+        MovementCube.OnMoveRight -= MoveRight;
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -18,6 +18,8 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             var gameObject = (GameObject)obj;
+            foreach (var behaviour in gameObject.components.OfType<MonoBehaviour>())
+                behaviour.Call("OnDestroy");
             GameObject.all.Remove(gameObject);
             gameObject.transform.SetParent(null);
             gameObject.SetActive(false);
