@@ -50,10 +50,8 @@ public class SlowMirrorEnemyMC : MonoBehaviour
         {
             transform.Translate(new Vector3(0, -distance, 0), Space.World);
             posCounter += 1;
-            // Right moves also raise OnMoveLeft; listeners of SlowMirrorEnemyMC.OnMoveRight are
-            // never notified here.
-            if(OnMoveLeft != null)
-                OnMoveLeft();
+            if(OnMoveRight != null)
+                OnMoveRight();
         }
     }
 
