@@ -741,7 +741,7 @@ public class PlayerMain : MonoBehaviour
 
     private void ChangeMusicPitch(AudioSource music, float pitch)
     {
-        music.time = pitch;
+        music.pitch = pitch;
     }
     
 }

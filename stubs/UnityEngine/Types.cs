@@ -156,7 +156,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public float time;
+        public float pitch;
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;
