@@ -77,18 +77,19 @@ public class MovementCube : MonoBehaviour
 
     void DisableMovement()
     {
-        // A pending Wait1 would turn moves back on after this later disable.
-        StopCoroutine("Wait1");
+        // A pending WaitAndEnableMovement would turn moves back on after this later disable.
+        StopCoroutine("WaitAndEnableMovement");
         canMove = false;
     }
 
     void MoveLeft()
     {
-        // Each move locks input for 0.3 s via Wait1, so one key press moves exactly one lane.
+        // Each move locks input for 0.3 s via WaitAndEnableMovement, so one key press moves exactly
+        // one lane.
         DisableMovement();
         transform.Translate(new Vector3(-distance,0,0), Space.World);
         counter -= 1;
-        StartCoroutine("Wait1");
+        StartCoroutine("WaitAndEnableMovement");
         if(OnMoveLeft != null)
         OnMoveLeft();
     }
@@ -98,14 +99,14 @@ public class MovementCube : MonoBehaviour
         DisableMovement();
         transform.Translate(new Vector3(distance, 0, 0), Space.World);
         counter += 1;
-        StartCoroutine("Wait1");
+        StartCoroutine("WaitAndEnableMovement");
         if(OnMoveRight != null)
         OnMoveRight();
     }
 
     /// <summary>
-    /// Returns to the middle lane; the DisableMovement below also stops the move's Wait1, so input
-    /// stays off until the game enables it.
+    /// Returns to the middle lane; the DisableMovement below also stops the move's
+    /// WaitAndEnableMovement, so input stays off until the game enables it.
     /// </summary>
     void ResetPosition()
     {
@@ -139,7 +140,7 @@ public class MovementCube : MonoBehaviour
         DisableMovement();
     }        
 
-    IEnumerator Wait1()
+    IEnumerator WaitAndEnableMovement()
     {
         yield return new WaitForSeconds(0.3f);
         EnableMovement();
