@@ -563,9 +563,9 @@ public class PlayerMain : MonoBehaviour
         StartCoroutine("RushSliderDepleter");
     }
 
-    private void FrozenCubeVisibility(bool x)
+    private void FrozenCubeVisibility(bool visible)
     {
-        frozenCube.SetActive(x);
+        frozenCube.SetActive(visible);
     }
 
     IEnumerator RushSliderDepleter()
@@ -666,9 +666,9 @@ public class PlayerMain : MonoBehaviour
         JetpackVisibility(false);
     }
 
-    private void JetpackVisibility(bool x)
+    private void JetpackVisibility(bool visible)
     {
-        jetPack.SetActive(x);
+        jetPack.SetActive(visible);
     }
     
     IEnumerator JetpackRunning()
